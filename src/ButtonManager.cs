@@ -20,6 +20,7 @@ public class ButtonManager : MonoBehaviour
     /// </summary>
     public void LevelStartButtonClick(int targetScene)
     {
+        GameManager.CurrentLevel = targetScene;
         SceneManager.LoadScene(targetScene);
     }
 
