@@ -44,9 +44,10 @@ for (string line; !quit && (line = Console.ReadLine()) != null;)
 
 void Build(int scene)
 {
-    menu = scene == 0 ? new GameObject("Menu").AddComponent<ButtonManager>() : null;
-    if (menu != null)
+    menu = null;
+    if (scene == 0)
     {
+        menu = new GameObject("Menu").AddComponent<ButtonManager>();
         return;
     }
     Box("Player", 0, 0).AddComponent<Rigidbody>().gameObject.AddComponent<PlayerMovement>();
