@@ -60,7 +60,6 @@ void Build(int scene)
         Box("Wall", z is -1 or 3 ? -2 : -1, z);
     }
     var piece = Box("Piece", 1, 0).transform;
-    piece.parent = new GameObject("RotateLinked").transform;
     Box("CenterRotate", 1, 0, true).transform.parent = piece;
     Box("Wall", 1, 1).transform.parent = piece;
     new GameObject("Spark").AddComponent<Destroy>().lifetime = 1.5f;

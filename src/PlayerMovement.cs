@@ -84,11 +84,12 @@ public class PlayerMovement : MonoBehaviour
         }
         if (other.transform.CompareTag("CenterRotate"))
         {
+            rotatePiece.Clear();
             List<GameObject> pieces = new List<GameObject>();
             _currentRotatePiece = other.gameObject.transform.parent.gameObject;
             // A piece under a parent named RotateLinked brings in every CenterRotate in that
             // group, so they all turn together.
-            if (other.gameObject.transform.parent.parent.name == "RotateLinked")
+            if (other.gameObject.transform.parent.parent?.name == "RotateLinked")
             {
                 Transform[] transforms = other.gameObject.transform.parent.parent.GetComponentsInChildren<Transform>();
                 foreach (Transform transform in transforms)

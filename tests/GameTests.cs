@@ -90,11 +90,11 @@ public class GameTests
         Assert.Equal(2, Active);
     }
 
-    // A piece under the group, holding a CenterRotate trigger
-    private static Transform Piece(string group, float x)
+    // A piece under the group (null: at the root), holding a CenterRotate trigger
+    private static Transform Piece(Transform group, float x)
     {
         var piece = Box("Piece", x, 0);
-        piece.parent = GameObject.Find(group)?.transform ?? new GameObject(group).transform;
+        piece.parent = group;
         Box("CenterRotate", x, 0, true).parent = piece;
         return piece;
     }
@@ -102,7 +102,8 @@ public class GameTests
     [Fact]
     public void EAndQTurnThePiecesThePlayerStandsIn()
     {
-        var (alone, first, second) = (Piece("Maze", 2), Piece("RotateLinked", 5), Piece("RotateLinked", 8));
+        var linked = new GameObject("RotateLinked").transform;
+        var (alone, first, second) = (Piece(null, 2), Piece(linked, 5), Piece(linked, 8));
         var player = Body<PlayerMovement>("Player", 2.3f).transform;
         Engine.Frame(KeyCode.E);
         AssertAt(2, 0, player.position);
