@@ -12,13 +12,13 @@ public class PlayerMovement : MonoBehaviour
     private bool _isRotate = false;
     private List<GameObject> rotatePiece = new List<GameObject>();
     private GameObject _currentRotatePiece;
-    private GameObject _pl;
+    private GameObject _player;
 
     // Start is called before the first frame update
     void Start()
     {
         GetComponent<Rigidbody>().freezeRotation = true;
-        _pl = GameObject.Find("Player");
+        _player = GameObject.Find("Player");
         MoveSpeed = 1.6f;
         MaxSpeed = 700f;
         _isRotate = false;
@@ -51,7 +51,7 @@ public class PlayerMovement : MonoBehaviour
                 print(piece.name);
                 // The player snaps to the piece's parent before each turn, so it rotates with the
                 // piece rather than being knocked off.
-                _pl.transform.position = _currentRotatePiece.transform.position;
+                _player.transform.position = _currentRotatePiece.transform.position;
                 // Turns the parent of each CenterRotate trigger, so every linked piece turns 90
                 // degrees about its own pivot.
                 piece.transform.parent.Rotate(0, 90, 0, Space.World);
@@ -63,7 +63,7 @@ public class PlayerMovement : MonoBehaviour
         {
             foreach (var piece in rotatePiece)
             {
-                _pl.transform.position = _currentRotatePiece.transform.position;
+                _player.transform.position = _currentRotatePiece.transform.position;
                 piece.transform.parent.Rotate(0, -90, 0, Space.World);
 
             }
